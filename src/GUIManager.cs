@@ -6,9 +6,6 @@ using System.Linq;
 using System.Threading;
 
 using MediaPortal.GUI.Library;
-using MediaPortal.Configuration;
-using MediaPortal.ServiceImplementations;
-using MediaPortal.Player;
 
 namespace MPNotificationBar
 {
@@ -65,9 +62,10 @@ namespace MPNotificationBar
 			iNotification.ProgressChanged += new EventHandler(iNotification_ProgressChanged);
 			iNotification.ContentChanged += new EventHandler(iNotification_ContentChanged);
 			
-			// Only a notification added to an empty queue is shown at once. Later ones wait for
-			// the cycle timer. The sleep blocks the thread that called AddNotification.
-			if (NotificationBarManager.Notifications.Count == 1)
+			// Only a notification added to an empty queue is shown at once, and only when the skin
+			// holds the bar. Later ones wait for the cycle timer. The sleep blocks the thread that
+			// called AddNotification.
+			if (NotificationBarManager.Notifications.Count == 1 && _SkinSupported)
 			{
 				_showBar = true;
 				System.Threading.Thread.Sleep(1000);
@@ -356,7 +354,7 @@ namespace MPNotificationBar
 			if (GUIGraphicsContext.IsFullScreenVideo)
 			{
 				// During fullscreen video the bar is drawn only when the current item opts in.
-				if (NotificationBarManager.Notifications.Count > 0 && NotificationBarManager.Notifications[_ShowNumber].ShowInFullScreen)
+				if (NotificationBarManager.Notifications.Count > _ShowNumber && NotificationBarManager.Notifications[_ShowNumber].ShowInFullScreen)
 				{
 					return true;
 				}

@@ -43,7 +43,8 @@ namespace MPNotificationBar
 
         /// <summary>
         /// The overlay subscribes to both events when the item is queued. Notification raises
-        /// ProgressChanged on every Progress set.
+        /// ProgressChanged on every Progress set, and ContentChanged on every set of Text, SubText,
+        /// ThumbnailPath or NotificationType.
         /// </summary>
         event EventHandler ProgressChanged;
         event EventHandler ContentChanged;

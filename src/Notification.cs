@@ -82,6 +82,8 @@ namespace MPNotificationBar
             set
             {
                 _Text = value;
+                try { ContentChanged.Invoke(this, EventArgs.Empty); }
+                catch { }
             }
         }
         /// <summary>
@@ -93,6 +95,8 @@ namespace MPNotificationBar
             set
             {
                 _SubText = value;
+                try { ContentChanged.Invoke(this, EventArgs.Empty); }
+                catch { }
             }
         }
         /// <summary>
@@ -144,6 +148,8 @@ namespace MPNotificationBar
             set
             {
                 _NotificationType = value;
+                try { ContentChanged.Invoke(this, EventArgs.Empty); }
+                catch { }
             }
         }
         /// <summary>
@@ -204,6 +210,8 @@ namespace MPNotificationBar
             set
             {
                 _ThumbnailPath = value;
+                try { ContentChanged.Invoke(this, EventArgs.Empty); }
+                catch { }
             }
         }
         #endregion
