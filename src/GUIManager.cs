@@ -183,8 +183,13 @@ namespace MPNotificationBar
 			//Remove noti if needed
 			if (NotificationBarManager.Notifications[_ShowNumber].Remove)
 			{
-				// An expired item gets one final showing and is then dropped.
+				// An expired item gets one final showing and is then dropped. The index steps back
+				// (from the first item, to the last), so the next switch lands on the item that
+				// followed and counts as a change.
 				NotificationBarManager.RemoveNotification(NotificationBarManager.Notifications[_ShowNumber]);
+				if (--_ShowNumber < 0)
+					_ShowNumber = (short)Math.Max(NotificationBarManager.Notifications.Count - 1, 0);
+				_LastShowNumber = -1;
 			}
 		}
 

@@ -77,15 +77,18 @@ namespace MPNotificationBar.Tests
 			Host.Reset();
 			INotification first = Add("First");
 			INotification second = Add("Second");
+			INotification third = Add("Third");
 			Assert.Contains("First", Shows("First"));
-			Assert.Contains("Second", Shows("Second", Cycle));
 
-			first.Remove = true;
-			Host.DrawUntil(drawn => !NotificationBarManager.Notifications.Contains(first), Cycle);
-			Assert.Contains("First", Host.Draw());
-			Assert.Equal(new[] { second }, NotificationBarManager.Notifications);
+			second.Remove = true;
+			Host.DrawUntil(drawn => !NotificationBarManager.Notifications.Contains(second), Cycle);
+			Assert.Contains("Second", Host.Draw());
+			Assert.Equal(new[] { first, third }, NotificationBarManager.Notifications);
+			// The item that followed the removed one comes next.
+			Assert.Contains("Third", Shows("Third", Cycle));
 
-			NotificationBarManager.RemoveNotification(second);
+			NotificationBarManager.RemoveNotification(first);
+			NotificationBarManager.RemoveNotification(third);
 			Assert.Equal("draws nothing", Host.DrawUntil(drawn => drawn == "draws nothing", Cycle + 2));
 		}
 
