@@ -31,32 +31,32 @@ namespace MPNotificationBar
         public event EventHandler ContentChanged;
 
         #region Constructors
-        public Notification(int PuginID)
+        public Notification(int PluginID)
         {
-            _PluginID = PuginID;
+            _PluginID = PluginID;
         }
 
-        public Notification(int PuginID, string Text, NotificationBarManager.Types NotificationType)
-            : this(PuginID)
+        public Notification(int PluginID, string Text, NotificationBarManager.Types NotificationType)
+            : this(PluginID)
         {
             _Text = Text;
             _NotificationType = NotificationType;
         }
 
-        public Notification(int PuginID, string Text, NotificationBarManager.Types NotificationType, bool NeedsProgressBar)
-            : this(PuginID, Text, NotificationType)
+        public Notification(int PluginID, string Text, NotificationBarManager.Types NotificationType, bool NeedsProgressBar)
+            : this(PluginID, Text, NotificationType)
         {
             _NeedsProgressBar = NeedsProgressBar;
         }
 
-        public Notification(int PuginID, string Text, NotificationBarManager.Types NotificationType, bool NeedsProgressBar, bool ShowInFullScreen)
-            : this(PuginID, Text, NotificationType, NeedsProgressBar)
+        public Notification(int PluginID, string Text, NotificationBarManager.Types NotificationType, bool NeedsProgressBar, bool ShowInFullScreen)
+            : this(PluginID, Text, NotificationType, NeedsProgressBar)
         {
             _ShowInFullScreen = ShowInFullScreen;
         }
 
-        public Notification(int PuginID, string Text, string SubText, string ThumbnailPath, int SecondsToLive, NotificationBarManager.Types NotificationType, bool NeedsProgressBar, bool ShowInFullScreen)
-            : this(PuginID, Text, NotificationType, NeedsProgressBar, ShowInFullScreen)
+        public Notification(int PluginID, string Text, string SubText, string ThumbnailPath, int SecondsToLive, NotificationBarManager.Types NotificationType, bool NeedsProgressBar, bool ShowInFullScreen)
+            : this(PluginID, Text, NotificationType, NeedsProgressBar, ShowInFullScreen)
         {
             _SubText = SubText;
             _ThumbnailPath = ThumbnailPath;
