@@ -67,7 +67,7 @@ namespace MPNotificationBar
         {
             Notification iNotification = new Notification(PluginID, Text, NotificationType);
             AddNotification(iNotification);
-            return iNotification as INotification;
+            return iNotification;
         }
         /// <summary>
         /// Add notification to the queue
@@ -78,7 +78,7 @@ namespace MPNotificationBar
         {
             Notification iNotification = new Notification(PluginID, Text, NotificationType, NeedsProgressBar);
             AddNotification(iNotification);
-            return iNotification as INotification;
+            return iNotification;
         }
         /// <summary>
         /// Add notification to the queue
@@ -89,7 +89,7 @@ namespace MPNotificationBar
         {
             Notification iNotification = new Notification(PluginID, Text, NotificationType, NeedsProgressBar, ShowInFullScreen);
             AddNotification(iNotification);
-            return iNotification as INotification;
+            return iNotification;
         }
         
         /// <summary>
@@ -102,7 +102,7 @@ namespace MPNotificationBar
             // Always sets SecondsToLive, so SecondsToLive here must be at least 1.
             Notification iNotification = new Notification(PluginID, Text, SubText, ThumbnailPath, SecondsToLive, NotificationType, NeedsProgressBar, ShowInFullScreen);
             AddNotification(iNotification);
-            return iNotification as INotification;
+            return iNotification;
         }
         #endregion
         /// <summary>
