@@ -73,7 +73,7 @@ namespace MPNotificationBar
 			}
 		}
 	
-		private void _UpdateTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e2)
+		private void _UpdateTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
 			// An empty queue only hides the bar; _ShowNumber keeps its old value.
 			if (NotificationBarManager.Notifications.Count > 0)
