@@ -8,7 +8,7 @@ namespace MPNotificationBar.Generals.Controls
         /// <summary>
         /// Plugin ID used for the warning this class queues.
         /// </summary>
-        const int _windowID = 0;
+        const int _pluginID = 0;
 
         [DllImport("wininet.dll")]
         private extern static bool InternetGetConnectedState(out int Description, int ReservedValue);
@@ -43,7 +43,7 @@ namespace MPNotificationBar.Generals.Controls
                 // At most one warning is queued per outage.
                 if (_Notification == null)
                 {
-                    _Notification = NotificationBarManager.AddNotification(_windowID, "No internet access", NotificationBarManager.Types.Warning);
+                    _Notification = NotificationBarManager.AddNotification(_pluginID, "No internet access", NotificationBarManager.Types.Warning);
                 }
             }
             else
