@@ -14,7 +14,7 @@ namespace MPNotificationBar.Tests
 			// Queued first, so that the warning's add doesn't wait on the overlay's first showing.
 			NotificationBarManager.AddNotification(7, "Queued before", NotificationBarManager.Types.Information);
 			InternetAccess watcher = new InternetAccess();
-			MethodInfo tick = typeof(InternetAccess).GetMethod("t_Elapsed", BindingFlags.Instance | BindingFlags.NonPublic);
+			MethodInfo tick = typeof(InternetAccess).GetMethod("_CheckTimer_Elapsed", BindingFlags.Instance | BindingFlags.NonPublic);
 
 			Host.Connected(false);
 			tick.Invoke(watcher, new object[] { null, null });

@@ -16,14 +16,14 @@ namespace MPNotificationBar.Generals.Controls
         /// <summary>
         /// Checks every 15 seconds; the first check happens 15 seconds after construction.
         /// </summary>
-        System.Timers.Timer t = new System.Timers.Timer(15000);
+        System.Timers.Timer _CheckTimer = new System.Timers.Timer(15000);
         INotification _Notification;
 
         public InternetAccess()
         {
-            t.Elapsed += new ElapsedEventHandler(t_Elapsed);
-            t.Enabled = true;
-            t.Start();
+            _CheckTimer.Elapsed += new ElapsedEventHandler(_CheckTimer_Elapsed);
+            _CheckTimer.Enabled = true;
+            _CheckTimer.Start();
             NotificationBarManager.OnNotificationRemoved += new NotificationBarManager.NotificationRemoved(NotificationBarManager_OnNotificationRemoved);
         }
 
@@ -36,7 +36,7 @@ namespace MPNotificationBar.Generals.Controls
                 _Notification = null;
             }
         }
-        private void t_Elapsed(object sender, ElapsedEventArgs e)
+        private void _CheckTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             if (!IsConnectedToInternet())
             {
